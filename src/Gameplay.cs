@@ -347,7 +347,7 @@ public class Gameplay : MonoBehaviour {
 	}
 
 	void OnTriggerEnter(Collider other){
-
+		j = 0;
 		if (other.gameObject.CompareTag ("Soldier")) {
 			Debug.Log ("Soldier");
 			Destroy (other.gameObject);
@@ -432,7 +432,7 @@ public class Gameplay : MonoBehaviour {
 			// OnTriggerStay runs once per physics step, so the action waits until more than 100
 			// stays have been counted. At Unity's default fixed step of 0.02 s, that is about 2
 			// seconds of holding still in the zone. The same counter serves all four parking tags
-			// and GameOver, so stays in any of them add up.
+			// and GameOver, and starts again from 0 whenever the truck enters a trigger.
 			if (j > 100) {
 				// Freezing position holds the truck still while soldiers board. Turning off the
 				// controller stops input. Clearing constraints at the fourth soldier undoes this.

@@ -99,4 +99,12 @@ public class GameplayTests {
 		Assert.Contains ("fail=on", example.State ());
 		Assert.Contains ("ad: Heyzap", output.ToString ());
 	}
+
+	[Fact]
+	public void GameOverZoneCountsItsOwnStaysAfterParking () {
+		Example example = Play (1, "start", "stay ParkingBase1 102", "enter Soldier", "enter Soldier", "enter Soldier", "enter Soldier", "stay GameOver 1");
+		Assert.Contains ("fail=off", example.State ());
+		example.Event ("stay GameOver 110");
+		Assert.Contains ("fail=on", example.State ());
+	}
 }
