@@ -139,18 +139,22 @@ public class Example {
 
 	string Changes (List<GameObject> before) {
 		IEnumerable<string> added = Engine.Scene.Except (before).Where (obj => obj != made).Select (obj => " +" + obj.name);
-		return string.Concat (added.Concat (before.Except (Engine.Scene).Where (obj => obj != made).Select (obj => " -" + obj.name)));
+		return string.Concat (added.Concat (before.Except (Engine.Scene).Select (obj => " -" + obj.name)));
 	}
 
 	public string Look () {
 		Vector3 at = Truck.transform.position;
 		string terrain = string.Join (",", Game.trn.terrainData.splatPrototypes.Select (splat => splat.texture.name));
-		return FormattableString.Invariant ($"truck=({at.x}, {at.y}, {at.z}) sky={RenderSettings.skybox?.name} ambient={RenderSettings.ambientIntensity} light={Game.DirLight.intensity} road={Game.Road.GetTexture ("_MainTex")?.name} trees={Game.Trees.GetTexture ("_MainTex")?.name} trunk={Game.TreeTrunk.GetTexture ("_MainTex")?.name} soldiers={Game.SoldierMat.GetTexture ("_MainTex")?.name} terrain={terrain} rain={OnOff (Truck.transform.FindChild ("Rain").gameObject.activeSelf)} snow={OnOff (Truck.transform.FindChild ("Snow").gameObject.activeSelf)} heli={OnOff (Game.HeliLight.activeSelf)}");
+		return FormattableString.Invariant ($"truck=({at.x}, {at.y}, {at.z}) sky={RenderSettings.skybox?.name} ambient={RenderSettings.ambientIntensity} light={Game.DirLight.intensity} road={MainTex (Game.Road)} trees={MainTex (Game.Trees)} trunk={MainTex (Game.TreeTrunk)} soldiers={MainTex (Game.SoldierMat)} terrain={terrain} rain={OnOff (Truck.transform.FindChild ("Rain").gameObject.activeSelf)} snow={OnOff (Truck.transform.FindChild ("Snow").gameObject.activeSelf)} heli={OnOff (Game.HeliLight.activeSelf)}");
 	}
 
 	public string State () {
 		string gates = string.Join (",", Gates.Select (name => GameObject.Find (name).GetComponent<Animator> ()).Select (gate => gate.GetBool ("DoorOpenAnim") ? "open" : gate.GetBool ("DoorCloseAnim") ? "shut" : "-"));
 		return FormattableString.Invariant ($"time={Game.TimeText.text} score={Game.ScoreText.text} start={OnOff (Game.StartPanel.activeSelf)} stop={OnOff (Game.StopPanel.activeSelf)} turn={OnOff (Game.TurnText.activeSelf)} complete={OnOff (Game.LevelComplete.activeSelf)} fail={OnOff (Game.LevelFail.activeSelf)} cam={(Game.RccCam.activeSelf ? "rcc" : "truck")} drive={OnOff (Truck.GetComponent<RCCCarControllerV2> ().enabled)} frozen={Truck.GetComponent<Rigidbody> ().constraints} seated={Game.SittingSoldiers.Count (soldier => soldier.activeSelf)} gates={gates} timescale={Time.timeScale}");
+	}
+
+	static string MainTex (Material material) {
+		return material.GetTexture ("_MainTex")?.name;
 	}
 
 	static string OnOff (bool on) {

@@ -276,7 +276,8 @@ namespace UnityEngine {
 		/// every coroutine whose wait is over.
 		/// </summary>
 		public static void Pass (float seconds) {
-			for (int frame = 0; frame < Math.Round ((decimal) seconds / 0.02m); frame++) {
+			decimal frames = Math.Round ((decimal) seconds / 0.02m);
+			for (int frame = 0; frame < frames; frame++) {
 				now += 0.02m * (decimal) Time.timeScale;
 				foreach (IEnumerator routine in waiting.Where (wait => wait.Value <= now).Select (wait => wait.Key).ToList ())
 					Resume (routine);
