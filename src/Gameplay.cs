@@ -16,7 +16,7 @@ public class Gameplay : MonoBehaviour {
 
 	public GameObject[] StartPoints;
 	public GameObject[] SittingSoldiers;
-	private int j;
+	private int stayCount;
 	public Text TimeText, ScoreText;
 	public GameObject RccCam, TruckCam, LevelComplete, LevelFail, TurnText, HeliLight, StopPanel, StartPanel, Truck;
 
@@ -27,7 +27,7 @@ public class Gameplay : MonoBehaviour {
 	/// soldier makes it 3, which releases the truck. SittingSoldiers needs one entry for every
 	/// soldier collected.
 	/// </summary>
-	int i=-1;
+	int soldierIndex=-1;
 	int timeLeft;
 
 	public Material SnowSky, RainySky, NightSky, SoldierMat, Road,Trees,TreeTrunk;
@@ -347,13 +347,13 @@ public class Gameplay : MonoBehaviour {
 	}
 
 	void OnTriggerEnter(Collider other){
-		j = 0;
+		stayCount = 0;
 		if (other.gameObject.CompareTag ("Soldier")) {
 			Debug.Log ("Soldier");
 			Destroy (other.gameObject);
-			i++;
-			SittingSoldiers [i].SetActive (true);
-			if (i == 3) {
+			soldierIndex++;
+			SittingSoldiers [soldierIndex].SetActive (true);
+			if (soldierIndex == 3) {
 				GetComponent<Rigidbody> ().constraints = RigidbodyConstraints.None;
 				GetComponent<RCCCarControllerV2> ().enabled = true;
 				StopPanel.SetActive (false);
@@ -433,7 +433,7 @@ public class Gameplay : MonoBehaviour {
 			// stays have been counted. At Unity's default fixed step of 0.02 s, that is about 2
 			// seconds of holding still in the zone. The same counter serves all four parking tags
 			// and GameOver, and starts again from 0 whenever the truck enters a trigger.
-			if (j > 100) {
+			if (stayCount > 100) {
 				// Freezing position holds the truck still while soldiers board. Turning off the
 				// controller stops input. Clearing constraints at the fourth soldier undoes this.
 				GetComponent<Rigidbody> ().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezePositionZ ;
@@ -446,9 +446,9 @@ public class Gameplay : MonoBehaviour {
 				TruckCam.SetActive (true);
 				StopPanel.SetActive (true);
 			}
-			j++;
+			stayCount++;
 		} else if (other.gameObject.CompareTag ("ParkingBase2")) {
-			if (j > 100) {
+			if (stayCount > 100) {
 				GetComponent<Rigidbody> ().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezePositionZ ;
 				GetComponent<RCCCarControllerV2> ().enabled = false;
 				Destroy (other.gameObject);
@@ -457,9 +457,9 @@ public class Gameplay : MonoBehaviour {
 				TruckCam.SetActive (true);
 				StopPanel.SetActive (true);
 			}
-			j++;
+			stayCount++;
 		} else if (other.gameObject.CompareTag ("ParkingBase3")) {
-			if (j > 100) {
+			if (stayCount > 100) {
 				GetComponent<Rigidbody> ().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezePositionZ ;
 				GetComponent<RCCCarControllerV2> ().enabled = false;
 				Destroy (other.gameObject);
@@ -468,9 +468,9 @@ public class Gameplay : MonoBehaviour {
 				TruckCam.SetActive (true);
 				StopPanel.SetActive (true);
 			}
-			j++;
+			stayCount++;
 		} else if (other.gameObject.CompareTag ("ParkingBase4")) {
-			if (j > 100) {
+			if (stayCount > 100) {
 				GetComponent<Rigidbody> ().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezePositionZ ;
 				GetComponent<RCCCarControllerV2> ().enabled = false;
 				Destroy (other.gameObject);
@@ -479,16 +479,16 @@ public class Gameplay : MonoBehaviour {
 				TruckCam.SetActive (true);
 				StopPanel.SetActive (true);
 			}
-			j++;
+			stayCount++;
 		}else if(other.gameObject.CompareTag ("GameOver")){
 			// A GameOver zone also waits for the stay count, so a brief touch does not fail the
 			// level.
-			if (j > 100) {
+			if (stayCount > 100) {
 				Time.timeScale = 0f;
 				AdsManager.Instance.ShowHeyzappadd();
 				LevelFail.SetActive (true);
 			}
-			j++;
+			stayCount++;
 		}
 
 	}
