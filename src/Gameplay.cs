@@ -28,7 +28,6 @@ public class Gameplay : MonoBehaviour {
 	/// soldier collected.
 	/// </summary>
 	int soldierIndex=-1;
-	int timeLeft;
 
 	public Material SnowSky, RainySky, NightSky, SoldierMat, Road,Trees,TreeTrunk;
 	public Texture SoldierBrownTex, DirtRoadTex, NightRoadTex,SnowRoadTex,SnowTreeTex,TreeTrunkTex;
@@ -391,10 +390,8 @@ public class Gameplay : MonoBehaviour {
 			// A time scale of 0 suspends every WaitForSeconds here, so the countdown cannot tick
 			// or fail the level after the end point is reached.
 			Time.timeScale = 0f;
-			// Converting to a string and back yields the same int, so timeLeft equals time.
-			timeLeft = int.Parse(time.ToString());
 			// The score is twice the seconds left. For example, 75 s left gives a score of 150.
-			ScoreText.text = (timeLeft*2).ToString ();
+			ScoreText.text = (time*2).ToString ();
 			LevelComplete.SetActive (true);
 			AdsManager.Instance.ShowUnityAdd();
 			UnlockLevels ();
